@@ -1,6 +1,5 @@
 using Nautilus.Assets;
 using Nautilus.Assets.Gadgets;
-using Nautilus.Crafting;
 using Nautilus.Utility;
 using Nautilus.Assets.PrefabTemplates;
 using System.IO;
