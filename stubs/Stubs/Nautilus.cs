@@ -30,21 +30,20 @@ namespace Nautilus.Assets
 
     public class CustomPrefab
     {
+        readonly PrefabInfo info;
         Func<GameObject> getObject;
         internal LootDistributionData.BiomeData[] spawns = new LootDistributionData.BiomeData[0];
 
-        public CustomPrefab(PrefabInfo info) => Info = info;
-
-        public PrefabInfo Info { get; }
+        public CustomPrefab(PrefabInfo info) => this.info = info;
 
         public void SetGameObject(CloneTemplate template) => getObject = template.GetGameObject;
 
         // Makes the prefab known to the game and adds its spawns to the game's loot distribution.
         public void Register()
         {
-            PrefabDatabase.Prefabs[Info.ClassID] = (Info.TechType, getObject);
+            PrefabDatabase.Prefabs[info.ClassID] = (info.TechType, getObject);
             foreach (var spawn in spawns)
-                LootDistributionData.Spawns.Add((spawn.biome, Info.ClassID, spawn.count, spawn.probability));
+                LootDistributionData.Spawns.Add((spawn.biome, info.ClassID, spawn.count, spawn.probability));
         }
     }
 }

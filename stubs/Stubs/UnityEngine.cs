@@ -35,7 +35,12 @@ namespace UnityEngine
 
         public GameObject(string name) => this.name = name;
 
-        public T AddComponent<T>() where T : Component, new() => Add(new T());
+        public T AddComponent<T>() where T : Component, new()
+        {
+            var component = new T();
+            components.Add(component);
+            return component;
+        }
 
         public GameObject AddChild(string name)
         {
@@ -50,29 +55,18 @@ namespace UnityEngine
         internal GameObject Copy()
         {
             var copy = new GameObject(name);
-            components.ForEach(c => copy.Add(c.Copy()));
+            copy.components.AddRange(components.Select(c => c.Copy()));
             copy.children.AddRange(children.Select(c => c.Copy()));
             return copy;
-        }
-
-        T Add<T>(T component) where T : Component
-        {
-            component.gameObject = this;
-            components.Add(component);
-            return component;
         }
     }
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
-
         internal virtual Component Copy() => (Component)MemberwiseClone();
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour { }
+    public class MonoBehaviour : Component { }
 
     public class Renderer : Component
     {
