@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum TechType { None, Shuttlebug, SandShark, RiverPrawn, Stalker }
+public enum TechType { None, Shuttlebug, BoneShark, RiverPrawn, Stalker }
 
 public enum BiomeType
 {
@@ -40,7 +40,7 @@ public static class PrefabDatabase
 
     // The game's own prefabs: a creature named after its TechType whose model has one material of the creature shader.
     public static readonly Dictionary<TechType, GameObject> GamePrefabs =
-        new[] { TechType.Shuttlebug, TechType.SandShark, TechType.RiverPrawn, TechType.Stalker }.ToDictionary(t => t, t =>
+        new[] { TechType.Shuttlebug, TechType.BoneShark, TechType.RiverPrawn, TechType.Stalker }.ToDictionary(t => t, t =>
         {
             var creature = new GameObject(t.ToString());
             creature.AddChild("model").AddComponent<Renderer>().materials =

@@ -47,7 +47,7 @@ public class CreatureTests
     [Theory]
     [InlineData("shuttleglow", "glow bug", "5th cousin to the shuttlebug", TechType.Shuttlebug, "jumper", "jumperillum",
         "GrandReef_Lost_River_Bones 1 0.15, GrandReef_Lost_River_LavaZoneChamber 1 0.5, GrandReef_Lost_River_LavaZoneTransitionChamber 1 0.5, GrandReef_Lost_River_ThermalPlant 1 0.5")]
-    [InlineData("guardianboneshark", "Guardian Boneshark", "A mysterious variant of the Boneshark", TechType.SandShark, "guardiantexture", "guardianillum",
+    [InlineData("guardianboneshark", "Guardian Boneshark", "A mysterious variant of the Boneshark", TechType.BoneShark, "guardiantexture", "guardianillum",
         "DeepGrandReef_SandDunes 1 0.05, DeepGrandReef_MarineRelayInterior 1 0.05, DeepGrandReef_BlackReef 1 0.05, DeepGrandReef_MiningOutpostInterior 1 0.1, DeepGrandReef_BlueTunnel 1 0.1, DeepGrandReef_BlackReefCaverns_CarpetTunnel 1 0.05")]
     [InlineData("lavaprowler", "Lava Prowler", "A relative to the River Prowler. Migrated to hotter climates over thousands of years.", TechType.RiverPrawn, "prowlertexture", "prowlerillum",
         "GrandReef_Quartz_TreaderPath 2 0.1, GrandReef_Quartz_TreaderPathLowerEntrance 2 0.1, GrandReef_Lava_LavaBoulevard 5 0.2, GrandReef_Lava_CityEntranceCaverns 2 0.2, GrandReef_Lava_Lifepod13Cove 2 0.2, GrandReef_Lava_LostRiverConnection 2 0.2, " +

@@ -49,7 +49,7 @@ namespace  Variants
                 Debug.Log($"Successfully loaded illumination texture from {illumTexturePath}");
             }
 
-            var template = new CloneTemplate(Info, TechType.SandShark)
+            var template = new CloneTemplate(Info, TechType.BoneShark)
             {
                 ModifyPrefab = prefab =>
                 {
